@@ -93,6 +93,10 @@ public class CrowdRandomizer : MonoBehaviour
 
     public virtual void RandomizeFacing()
     {
+        if (cachedCharacter)
+        {
+            cachedCharacter.Face(Random.value < 0.5f ? Character.FacingDirections.Left : Character.FacingDirections.Right);
+        }
     }
 
     public virtual void RandomizeScale()

@@ -32,8 +32,22 @@ public class PoolableCrowdElement : PoolableObject
         recyclingAllowed = true;
     }
 
+    /// <summary>
+    /// Puts the element back at the edge of the view on the preferredDir side of the main
+    /// character, with a fresh tint so it passes for someone new.
+    /// </summary>
     public virtual void Recycle(int preferredDir)
     {
+        // A hair inside the recycle distance, so float rounding cannot send it straight back.
+        float edgeDistX = cachedCamera.orthographicSize * cachedCamera.aspect * 0.999f;
+        Vector3 position = transform.position;
+        position.x = cachedMainCharacterTransform.position.x + preferredDir * edgeDistX;
+        transform.position = position;
+
+        if (cachedCrowdRandomizer)
+        {
+            cachedCrowdRandomizer.RandomizeColor();
+        }
     }
 
     private void Update()

@@ -287,7 +287,7 @@ public class UIManager : PersistentSingleton<UIManager>
         ZENDATRALog.Log("OVERLAY FadeInStayOut COMPLETE");
     }
 
-    public virtual void ShowFadingCanvasGroupOverlay(CanvasGroup canvasGroup, float fadeInDuration, float fullyShownDuration, float fadeOutDuration)
+    public virtual void ShowFadingCanvasGroupOverlay(CanvasGroup canvasGroup, float fadeInDuration, float fullyShownDuration = -1f, float fadeOutDuration = -1f)
     {
         StartCoroutine("ShowFadingCanvasGroupOverlayCo", new CanvasGroupOverlayFadeInfo(canvasGroup, fadeInDuration, fullyShownDuration, fadeOutDuration));
     }

@@ -16,7 +16,7 @@ public class WaterFXAutoAssignGlobalCamera : MonoBehaviour
         MaybeInitialize();
     }
 
-    protected virtual void Enabled()
+    protected virtual void OnEnable()
     {
         MaybeInitialize();
         StartCoroutine("StartCo");

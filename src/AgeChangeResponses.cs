@@ -1,0 +1,6 @@
+public enum AgeChangeResponses
+{
+    AgeChangeSuccess,
+    AgeChangeError,
+    SameAgeNoChanges
+}
