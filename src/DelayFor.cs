@@ -109,6 +109,7 @@ public class DelayFor : CustomYieldInstruction {
         waitMode = WaitModes.Frames;
         ResetTimers();
 
+        currentWaitMode = waitMode;
         // Zero or negative frames give None, so the yield finishes at once.
         currentWaitMode = ChooseCurrentWaitMode(waitMode);
     }
@@ -123,6 +124,7 @@ public class DelayFor : CustomYieldInstruction {
         waitMode = WaitModes.Seconds;
         ResetTimers();
 
+        currentWaitMode = waitMode;
         currentWaitMode = ChooseCurrentWaitMode(waitMode);
     }
 
