@@ -4,27 +4,9 @@ using UnityEngine;
 namespace MoreMountains.Tools
 {
     /// <summary>The first instance survives scene loads; any later one destroys its GameObject.</summary>
-    public class PersistentSingleton<T> : MonoBehaviour where T : Component
+    public class PersistentSingleton<T> : Singleton<T> where T : Component
     {
-        protected static T _instance;
-
-        public static T Instance
-        {
-            get
-            {
-                if (_instance == null)
-                {
-                    _instance = FindObjectOfType<T>();
-                    if (_instance == null)
-                    {
-                        _instance = new GameObject(typeof(T).Name).AddComponent<T>();
-                    }
-                }
-                return _instance;
-            }
-        }
-
-        protected virtual void Awake()
+        protected override void Awake()
         {
             // Instance may already point here if it was asked for before this Awake ran.
             if (_instance == null || _instance == this)
