@@ -6,6 +6,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 public class AgeTests
 {
     public class NameAttribute : AlternateAgeAttribute<string>
