@@ -223,7 +223,7 @@ public class UITests
         area.AddComponent<AreaActionTrigger>();
         area.SetActive(true);
         var player = MainCharacter.Instance.transform;
-        player.GetComponent<InputManager>().PrimaryMovement = Vector2.right;
+        player.GetComponent<InputManager>().PrimaryMovement = new Vector2(1f, 0f);
         for (int i = 0; i < 120 && player.position.x < 6f; i++) DemoScene.Step(1);
         Assert.True(listener.heard == "in out" && !renderer.enabled);
     }

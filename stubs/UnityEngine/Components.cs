@@ -24,47 +24,20 @@ namespace UnityEngine
     {
         public float orthographicSize = 5f;
         public float aspect = 16f / 9f;
-        public bool orthographic = true;
-        public Color backgroundColor = Color.black;
 
         /// <summary>The first enabled camera on an active object tagged "MainCamera".</summary>
         public static Camera main { get { return World.FindAll(typeof(Camera)).Cast<Camera>().FirstOrDefault(c => c.enabled && c.gameObject.tag == "MainCamera"); } }
-    }
-
-    public class AnimatorControllerParameter
-    {
-        public string name;
-        public AnimatorControllerParameterType type;
     }
 
     /// <summary>Keeps the parameters it is given; plays no animation.</summary>
     public class Animator : Behaviour
     {
         readonly Dictionary<string, object> values = new Dictionary<string, object>();
-        public float speed = 1f;
-        public RuntimeAnimatorController runtimeAnimatorController;
-
-        public AnimatorControllerParameter[] parameters
-        {
-            get
-            {
-                return values.Select(v => new AnimatorControllerParameter
-                {
-                    name = v.Key,
-                    type = v.Value is bool ? AnimatorControllerParameterType.Bool : v.Value is int ? AnimatorControllerParameterType.Int : AnimatorControllerParameterType.Float
-                }).ToArray();
-            }
-        }
 
         public void SetBool(string name, bool value) { values[name] = value; }
         public void SetFloat(string name, float value) { values[name] = value; }
-        public void SetInteger(string name, int value) { values[name] = value; }
-        public void SetTrigger(string name) { values[name] = true; }
-        public void ResetTrigger(string name) { values[name] = false; }
         public bool GetBool(string name) { return values.TryGetValue(name, out var v) && v is bool b && b; }
         public float GetFloat(string name) { return values.TryGetValue(name, out var v) && v is float f ? f : 0f; }
-        public int GetInteger(string name) { return values.TryGetValue(name, out var v) && v is int i ? i : 0; }
-        public void Play(string stateName) { values["state:" + stateName] = true; }
     }
 
     public class RuntimeAnimatorController : Object { }
@@ -73,7 +46,6 @@ namespace UnityEngine
     {
         MaterialPropertyBlock block = new MaterialPropertyBlock();
         public bool enabled { get; set; } = true;
-        public int sortingOrder;
 
         /// <summary>The object's box: centred on its position, sized by its lossy scale.</summary>
         public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
@@ -87,20 +59,14 @@ namespace UnityEngine
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
-        public Color color = Color.white;
-        public bool flipX;
     }
 
     public class MaterialPropertyBlock
     {
         readonly Dictionary<int, Color> colors = new Dictionary<int, Color>();
 
-        public bool isEmpty { get { return colors.Count == 0; } }
         public void SetColor(int nameID, Color value) { colors[nameID] = value; }
-        public void SetColor(string name, Color value) { SetColor(Shader.PropertyToID(name), value); }
         public Color GetColor(int nameID) { return colors.TryGetValue(nameID, out var c) ? c : Color.clear; }
-        public Color GetColor(string name) { return GetColor(Shader.PropertyToID(name)); }
-        public void Clear() { colors.Clear(); }
 
         internal void CopyFrom(MaterialPropertyBlock other)
         {
@@ -120,22 +86,13 @@ namespace UnityEngine
         }
     }
 
-    public class Texture : Object
-    {
-        public int width, height;
-    }
 
-    public class Texture2D : Texture
-    {
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
-    }
+    public class Texture2D : Object { }
 
     public class Sprite : Object
     {
-        public Texture2D texture;
         public Rect rect;
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect }; }
     }
 
     public class TextAsset : Object
@@ -169,8 +126,6 @@ namespace UnityEngine
 
     public sealed class Canvas : Behaviour
     {
-        public Camera worldCamera;
-        public int sortingOrder;
     }
 
     public sealed class CanvasGroup : Behaviour

@@ -172,7 +172,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled { get { return enabledFlag && gameObject.IsLive; } }
     }
 
     public partial class MonoBehaviour : Behaviour
@@ -198,13 +197,5 @@ namespace UnityEngine
         public void InvokeRepeating(string methodName, float time, float repeatRate) { World.AddInvoke(this, methodName, time, repeatRate); }
         public void CancelInvoke() { World.CancelInvokes(this, null); }
         public void CancelInvoke(string methodName) { World.CancelInvokes(this, methodName); }
-        public bool IsInvoking(string methodName) { return World.IsInvoking(this, methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
-    }
-
-    public class ScriptableObject : Object
-    {
-        public static T CreateInstance<T>() where T : ScriptableObject, new() { return new T(); }
     }
 }

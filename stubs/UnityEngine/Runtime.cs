@@ -93,9 +93,6 @@ namespace UnityEngine
         public static float deltaTime { get { return World.deltaTime * timeScale; } }
         public static float unscaledDeltaTime { get { return World.deltaTime; } }
         public static float time { get { return (float)World.time; } }
-        public static double timeAsDouble { get { return World.time; } }
-        public static float unscaledTime { get { return (float)World.time; } }
-        public static float realtimeSinceStartup { get { return (float)World.time; } }
         public static int frameCount { get { return World.frameCount; } }
         public static float timeScale { get; set; } = 1f;
     }
@@ -103,7 +100,6 @@ namespace UnityEngine
     public static class Application
     {
         public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
     }
 
     public class YieldInstruction { }
@@ -113,8 +109,6 @@ namespace UnityEngine
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -144,16 +138,12 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild { get { return true; } }
         public static void Log(object message) { EngineHost.Log(LogType.Log, message?.ToString()); }
         public static void Log(object message, Object context) { Log(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { EngineHost.Log(LogType.Warning, message?.ToString()); }
         public static void LogWarning(object message, Object context) { LogWarning(message); }
-        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
         public static void LogError(object message) { EngineHost.Log(LogType.Error, message?.ToString()); }
         public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void LogException(Exception exception) { EngineHost.Log(LogType.Exception, exception.ToString()); }
 
         public static void DrawLine(Vector3 start, Vector3 end) { DrawLine(start, end, Color.white); }
@@ -242,29 +232,20 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
-
     public struct Scene
     {
         internal readonly SceneData data;
         internal Scene(SceneData data) { this.data = data; }
 
         public string name { get { return data?.name; } }
-        public bool isLoaded { get { return data != null && (World.scenes.Contains(data) || data == World.ddolScene); } }
-        public bool IsValid() { return data != null; }
         public GameObject[] GetRootGameObjects() { return data == null ? new GameObject[0] : data.roots.ToArray(); }
     }
 
     public static class SceneManager
     {
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
-
-        public static int sceneCount { get { return World.scenes.Count; } }
         public static Scene GetActiveScene() { return new Scene(World.activeScene); }
 
         /// <summary>As in Unity, the scene is swapped at the end of the current frame (or at the start of the next one).</summary>
         public static void LoadScene(string sceneName) { World.pendingLoad = sceneName; }
-
-        internal static void RaiseLoaded(Scene scene) { sceneLoaded?.Invoke(scene, LoadSceneMode.Single); }
     }
 }

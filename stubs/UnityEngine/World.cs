@@ -455,8 +455,6 @@ namespace UnityEngine
             invokes.RemoveAll(i => i.owner == owner && (name == null || i.methodName == name));
         }
 
-        internal static bool IsInvoking(MonoBehaviour owner, string name) { return invokes.Any(i => i.owner == owner && i.methodName == name); }
-
         static void TickInvokes()
         {
             foreach (var entry in invokes.ToList())
@@ -540,7 +538,6 @@ namespace UnityEngine
             activeScene = new SceneData { name = name };
             scenes.Add(activeScene);
             build();
-            SceneManagement.SceneManager.RaiseLoaded(new SceneManagement.Scene(activeScene));
         }
     }
 }
