@@ -1,90 +1,42 @@
 // Stand-in for the Advanced Inspector's attributes (AdvancedInspector), for running the game's scripts without Unity.
+// They only arrange the editor's inspector, so here they are declarations.
 using System;
 using UnityEngine;
 
 namespace AdvancedInspector
 {
-    public enum InspectorLevel
-    {
-        Basic,
-        Advanced,
-        Debug
-    }
+    public enum InspectorLevel { Basic, Advanced, Debug }
 
-    /// <summary>Shows a member in the inspector; methodName names a condition method.</summary>
     [AttributeUsage(AttributeTargets.All)]
     public class InspectAttribute : Attribute
     {
-        public InspectorLevel Level;
-        public int Priority;
-        public string MethodName;
-
-        public InspectAttribute()
-        {
-        }
-
-        public InspectAttribute(int priority)
-        {
-            Priority = priority;
-        }
-
-        public InspectAttribute(InspectorLevel level)
-        {
-            Level = level;
-        }
-
-        public InspectAttribute(string methodName, int priority = 0)
-        {
-            MethodName = methodName;
-            Priority = priority;
-        }
+        public InspectAttribute() { }
+        public InspectAttribute(int priority) { }
+        public InspectAttribute(InspectorLevel level) { }
+        public InspectAttribute(string methodName, int priority = 0) { }
     }
 
     [AttributeUsage(AttributeTargets.All)]
     public class DescriptorAttribute : Attribute
     {
-        public string Name;
-        public string Description;
-
-        public DescriptorAttribute(string name, string description)
-        {
-            Name = name;
-            Description = description;
-        }
+        public DescriptorAttribute(string name, string description) { }
     }
 
     [AttributeUsage(AttributeTargets.All)]
-    public class ReadOnlyAttribute : Attribute
-    {
-    }
+    public class ReadOnlyAttribute : Attribute { }
 
     [AttributeUsage(AttributeTargets.All)]
     public class SpacingAttribute : Attribute
     {
         public int Before;
-        public int After;
-
-        public SpacingAttribute()
-        {
-        }
-
-        public SpacingAttribute(int before)
-        {
-            Before = before;
-        }
+        public SpacingAttribute() { }
+        public SpacingAttribute(int before) { Before = before; }
     }
 
     [AttributeUsage(AttributeTargets.All)]
     public class TitleAttribute : Attribute
     {
-        public FontStyle Style;
-        public string Message;
-
-        public TitleAttribute(FontStyle style, string message)
-        {
-            Style = style;
-            Message = message;
-        }
+        public TitleAttribute(FontStyle style, string message) { }
     }
 
     [AttributeUsage(AttributeTargets.All)]
@@ -94,16 +46,10 @@ namespace AdvancedInspector
         public bool AlwaysExpanded;
     }
 
-    /// <summary>Restricts a field's values to those the named method returns.</summary>
     [AttributeUsage(AttributeTargets.All)]
     public class RestrictAttribute : Attribute
     {
-        public string MethodName;
-
-        public RestrictAttribute(string methodName)
-        {
-            MethodName = methodName;
-        }
+        public RestrictAttribute(string methodName) { }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
