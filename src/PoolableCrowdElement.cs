@@ -33,8 +33,7 @@ public class PoolableCrowdElement : PoolableObject
     }
 
     /// <summary>
-    /// Puts the element back at the edge of the view on the preferredDir side of the main
-    /// character, with a fresh tint so it passes for someone new.
+    /// Puts the element back at the edge of the view on the preferredDir side of the main character.
     /// </summary>
     public virtual void Recycle(int preferredDir)
     {
@@ -43,11 +42,6 @@ public class PoolableCrowdElement : PoolableObject
         Vector3 position = transform.position;
         position.x = cachedMainCharacterTransform.position.x + preferredDir * edgeDistX;
         transform.position = position;
-
-        if (cachedCrowdRandomizer)
-        {
-            cachedCrowdRandomizer.RandomizeColor();
-        }
     }
 
     private void Update()
