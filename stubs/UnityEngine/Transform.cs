@@ -62,7 +62,6 @@ namespace UnityEngine
         {
             if (ReferenceEquals(newParent, parentTransform)) return;
             var wasLive = World.LiveBehaviours(gameObject);
-            var wasLiveList = new List<MonoBehaviour>(wasLive);
             Vector3 pos = position, scale = lossyScale;
             Quaternion rot = rotation;
             var oldRoot = root.gameObject;
@@ -79,7 +78,7 @@ namespace UnityEngine
                 localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
             }
             if (gameObject.IsLive) World.Activate(gameObject);
-            else World.Deactivate(wasLiveList);
+            else World.Deactivate(wasLive);
         }
 
         public Transform Find(string n)
