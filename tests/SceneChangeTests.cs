@@ -8,16 +8,10 @@ public class SceneChangeTests
 {
     const string Harbour = "Harbour";
 
-    /// <summary>A second level: its own UI camera, scene manager, era roots, spawn point Pier and player.</summary>
+    /// <summary>A second level with no globals of its own: scene manager, era roots, spawn point Pier and player.</summary>
     static void BuildHarbour()
     {
-        var ui = new GameObject("UICamera");
-        ui.SetActive(false);
-        var gui = ui.AddComponent<GUIManager>();
-        gui.Arrows = DemoScene.Child(ui, "Arrows");
-        gui.Fader = DemoScene.Child(ui, "Fader");
-        gui.Fader.AddComponent<Image>().color = Color.black;
-        var sceneManager = DemoScene.Add<ZENDATRASceneManager>(ui, "SceneManager");
+        var sceneManager = new GameObject("SceneManager").AddComponent<ZENDATRASceneManager>();
         sceneManager.musicThemeName = "Street";
         sceneManager.cameraSceneOffset = new Vector2(0f, 0.5f);
         DemoScene.Set(sceneManager, "cameraSceneOrthoSize", 4f);
@@ -34,7 +28,6 @@ public class SceneChangeTests
         player.AddComponent<CharacterHorizontalMovementForcedTowardsX>();
         DemoScene.Child(player, "Model").AddComponent<Animator>();
         player.AddComponent<MainCharacter>();
-        ui.SetActive(true);
         player.SetActive(true);
     }
 
@@ -129,7 +122,7 @@ public class SceneChangeTests
             forceAge = true, destinationAge = Ages.Egypt, forceFacing = true, destinationFacing = Character.FacingDirections.Left });
         Assert.False(music.startLevelAgeChangeGraceTimePassed);
         Assert.Empty(Cam.cachedProCamera.CameraTargets);
-        Assert.Equal(Vector3.zero, Cam.transform.position);
+        Assert.Equal(new Vector3(0f, 0f, -10f), Cam.transform.position);
         Assert.False(Cam.hasLockedOnPlayer);
         Assert.Equal(1f, Fade());
 
@@ -144,9 +137,12 @@ public class SceneChangeTests
         DemoScene.Step(1);
         Assert.True(Cam.hasLockedOnPlayer);
         Assert.Equal(new Vector2(20f, 2.5f), (Vector2)Cam.transform.position);
-        DemoScene.Step(60);
+        Assert.True(Cam.transform.position.z < 0f);
+        DemoScene.Step(65);
         Assert.True(music.startLevelAgeChangeGraceTimePassed);
         Assert.False(ZENDATRAGameManager.Instance.isChangingScene);
+        Assert.Equal(0f, Fade());
+        Assert.DoesNotContain(EngineHost.Logs, l => l.type == LogType.Exception);
     }
 
     [Fact]
