@@ -138,6 +138,11 @@ public class PlayerTests
         Assert.Null(Player.transform.parent);
         Assert.True(Player.CanMove && Player.CanCancelActions && Player.CanInteract && Walk.AbilityPermitted);
         Assert.False(animator.GetBool("Driving"));
+        Assert.Equal(Vector3.one, Player.transform.localScale);
+        Assert.True(animator.transform.lossyScale.x < 0f);
+        Input.PrimaryMovement = new Vector2(1f, 0f);
+        DemoScene.Step(5);
+        Assert.True(Player.GetComponent<Character>().IsFacingRight && animator.transform.lossyScale.x > 0f);
     }
 
     [Fact]

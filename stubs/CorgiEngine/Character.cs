@@ -66,11 +66,12 @@ namespace MoreMountains.CorgiEngine
             }
         }
 
-        /// <summary>Mirrors the character on x and turns it the other way.</summary>
+        /// <summary>Mirrors the character's model (the object holding its Animator) on x and turns it the other way.</summary>
         public virtual void Flip()
         {
-            Vector3 scale = transform.localScale;
-            transform.localScale = new Vector3(-scale.x, scale.y, scale.z);
+            Transform model = _animator != null ? _animator.transform : transform;
+            Vector3 scale = model.localScale;
+            model.localScale = new Vector3(-scale.x, scale.y, scale.z);
             IsFacingRight = !IsFacingRight;
         }
 
