@@ -523,8 +523,7 @@ public class AgeManager : PersistentSingleton<AgeManager>
             CrowdWalker[] crowds = alternateRoot.GetComponentsInChildren<CrowdWalker>();
             foreach (CrowdWalker c in crowds)
             {
-                // Both roots' crowds are frozen using presentVis.
-                c.Freeze(presentVis);
+                c.Freeze(alternateVis);
             }
         }
     }

@@ -117,8 +117,7 @@ public class AlternateAgeAttribute<T> : AgeChangingBehaviour
 
         if (!ApplyAgeAttribute(value))
         {
-            // value.ToString() throws when the chosen value is a null reference.
-            ZENDATRALog.Error(name + ": Impossible to set " + GetType().ToString() + " to " + value.ToString());
+            ZENDATRALog.Error(name + ": Impossible to set " + GetType().ToString() + " to " + value);
         }
         
         return value;

@@ -129,7 +129,7 @@ public class AgeTests
     }
 
     [Fact]
-    public void CrowdsAreFrozenWithThePresentRootsVisibility()
+    public void CrowdsAreFrozenWithTheirOwnRootsVisibility()
     {
         DemoScene.Start();
         var walkers = new CrowdWalker[2];
@@ -150,7 +150,7 @@ public class AgeTests
         Assert.Equal(0f, walkers[0].transform.position.x);
         AgeManager.Age = Ages.Egypt;
         DemoScene.Step(10);
-        Assert.True(walkers[1].transform.position.x > 0f);
+        Assert.Equal(0f, walkers[1].transform.position.x);
     }
 
     [Fact]
@@ -158,6 +158,7 @@ public class AgeTests
     {
         DemoScene.Start();
         var attr = Attribute();
+        new GameObject("Unset").AddComponent<AlternateAgeAttribute<Sprite>>();
         DemoScene.Step(2);
         Assert.Equal("P", attr.applied);
 
