@@ -188,6 +188,9 @@ public class CharacterHorizontalMovementForcedTowardsX : CharacterHorizontalMove
         // new target in place.
         this.targetX = targetX;
 
+        // We keep track of the x direction to handle cases in which we jumped past the goal.
+        xDirection = Mathf.RoundToInt(Mathf.Sign(this.targetX - transform.position.x));
+
         // Returns false when already within goalReachedThreshold; ReachedGoalX then also snaps the
         // position onto the target.
         if (ReachedGoalX()) {
@@ -195,9 +198,6 @@ public class CharacterHorizontalMovementForcedTowardsX : CharacterHorizontalMove
         }
 
         IsForcedlyMoving = true;
-
-        // We keep track of the x direction to handle cases in which we jumped past the goal.
-        xDirection = Mathf.RoundToInt(Mathf.Sign(this.targetX - transform.position.x));
 
         return true;
     }

@@ -30,8 +30,12 @@ public class PlayerTests
         DemoScene.Start();
         int reached = 0;
         Walk.OnReachedX += w => reached++;
+        Walk.ForceMoveTowardsX(-3f);
+        DemoScene.Step(5);
+        float x = Player.transform.position.x;
         Assert.True(Walk.ForceMoveTowardsX(5f));
-        DemoScene.Step(90);
+        Assert.Equal(x, Player.transform.position.x);
+        DemoScene.Step(120);
         Assert.Equal(5f, Player.transform.position.x);
         Assert.Equal(1, reached);
         Assert.False(Walk.IsForcedlyMoving);
