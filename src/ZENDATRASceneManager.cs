@@ -173,8 +173,8 @@ public class ZENDATRASceneManager : LevelManager
 
     public virtual void OnPlayerStart(MainCharacter character)
     {
-        StopCoroutine(OnPlayerStartCo(character));
-        StartCoroutine(OnPlayerStartCo(character));
+        StopCoroutine("OnPlayerStartCo");
+        StartCoroutine("OnPlayerStartCo", character);
     }
     protected virtual IEnumerator OnPlayerStartCo(MainCharacter character)
     {
@@ -190,7 +190,8 @@ public class ZENDATRASceneManager : LevelManager
 
     public virtual void ApplyCameraSceneOrthoSize()
     {
-        CameraSceneOrthoSize = cameraSceneOrthoSize;
+        if (ZENDATRACameraManager.Instance.cachedCamera)
+            ZENDATRACameraManager.Instance.cachedCamera.orthographicSize = cameraSceneOrthoSize;
     }
 
     public virtual void OnSceneUnloading()

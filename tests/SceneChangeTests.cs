@@ -96,7 +96,7 @@ public class SceneChangeTests
     }
 
     [Fact]
-    public void SceneOrthoSizeSetsTheCameraIsReadBackFromItAndResets()
+    public void SceneOrthoSizeSetsTheCameraIsReadBackFromItResetsAndIsApplied()
     {
         DemoScene.Start();
         var sceneManager = ZENDATRASceneManager.Instance;
@@ -109,6 +109,8 @@ public class SceneChangeTests
         sceneManager.OnReset();
         Assert.Equal(3f, sceneManager.CameraSceneOrthoSize);
         Assert.Equal(Vector2.zero, sceneManager.cameraSceneOffset);
+        sceneManager.ApplyCameraSceneOrthoSize();
+        Assert.Equal(3f, Camera.main.orthographicSize);
     }
 
     [Fact]
