@@ -46,7 +46,7 @@ public class CrowdRandomizer : MonoBehaviour
     protected MaterialPropertyBlock cachedMaterialPropertyBlock;
 
     protected float __h, __s, __v; // HSV
-    protected Vector3 lastLocalScaleMultiplier;
+    protected Vector3 lastLocalScaleMultiplier = Vector3.one;
 
     protected virtual void Awake()
     {
@@ -54,7 +54,7 @@ public class CrowdRandomizer : MonoBehaviour
         cachedHorMov = GetComponentInChildren<CharacterHorizontalMovementAnimSpeedScaled>();
         // The original movement speed is the base that every speed multiplier and the animation
         // rate are measured against.
-        cachedBaseSpeed = cachedHorMov.MovementSpeed;
+        targetSpeed = cachedBaseSpeed = cachedHorMov.MovementSpeed;
         cachedMeshRenderer = GetComponentInChildren<MeshRenderer>();
 
         cachedBaseMaterialPropertyBlock = new MaterialPropertyBlock();

@@ -54,8 +54,8 @@ public class CrowdTests
         DemoScene.Start();
         var crowd = Enumerable.Range(0, 4).Select(i => Walker(i - 1.5f)).ToArray();
         DemoScene.Step(1);
-        // Before the randomizing frame the speed eases towards the still unset target.
-        Assert.Equal(Mathf.Lerp(2f, 0f, DemoScene.FrameTime * 2f), crowd[0].GetComponent<CharacterHorizontalMovementAnimSpeedScaled>().MovementSpeed, 4);
+        // Before the randomizing frame the speed holds at its base.
+        Assert.Equal(2f, crowd[0].GetComponent<CharacterHorizontalMovementAnimSpeedScaled>().MovementSpeed, 4);
         DemoScene.Step(60);
         var id = Shader.PropertyToID("_Color");
         foreach (var r in crowd)
