@@ -20,6 +20,7 @@ public class FPSCounterTMPro : MonoBehaviour
 	    if( GetComponent<TextMeshProUGUI>() == null )
 	    {
 			Debug.LogWarning("FPSCounterTMPro requires a TextMeshProUGUI component.");
+			enabled = false;
 			return;
 	    }
 	    

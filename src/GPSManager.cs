@@ -98,8 +98,8 @@ public class GPSManager : PersistentSingleton<GPSManager> {
         // Start service before querying location
         Input.location.Start();
 
-        // Counts whole seconds, one per loop pass. A checkTimeout of 0 or less skips the wait and
-        // ends at the timeout exit.
+        // Counts whole seconds, one per loop pass. A checkTimeout of 0 or less skips the wait, and a
+        // service still initializing then ends at the timeout exit.
         int maxWait = checkTimeout;
         // Wait until service initializes
         while (Input.location.status == LocationServiceStatus.Initializing && maxWait > 0)
@@ -110,7 +110,7 @@ public class GPSManager : PersistentSingleton<GPSManager> {
         }
 
         // Service didn't initialize within the timeout
-        if (maxWait < 1)
+        if (maxWait < 1 && Input.location.status == LocationServiceStatus.Initializing)
         {
             isCheckingGPS = false;
             GPSFail(messageGPSTimeoutRef);

@@ -210,9 +210,7 @@ public class MainCharacter : Singleton<MainCharacter> {
     {
         Vector3 newPosition = new Vector3(x, transform.position.y, transform.position.z);
 
-        // Translate uses local axes by default, so the offset lands on world x only while the
-        // object is unrotated.
-        transform.Translate(newPosition - transform.position);
+        transform.Translate(newPosition - transform.position, Space.World);
     }
 
     public virtual void BeginSitDown(bool reading = false, Interactable triggeringInteractable = null)

@@ -228,7 +228,7 @@ public class UIManager : PersistentSingleton<UIManager>
         SetOverlay(info.mainText, info.subText, info.overlaySprite);
         float _alpha = 0.0f;
         // A fade-in of zero or less skips straight to the stay phase without activating the panel;
-        // only the stay phase then makes it visible.
+        // the stay or fade-out phase then makes it visible.
         if (info.fadeInDuration > 0.0f)
         {
             ZENDATRALog.Log("OVERLAY FadeIn duration is not instant");
@@ -266,9 +266,9 @@ public class UIManager : PersistentSingleton<UIManager>
         {
             ZENDATRALog.Log("OVERLAY FadeOut duration is not instant");
             _alpha = 1.0f;
-            // Alpha is forced to 1 before fading out, so the fade-out always starts from fully
-            // opaque whatever came before.
-            cachedOverlayPanelCanvasGroup.alpha = _alpha;
+            // The panel is shown at alpha 1 before fading out, so the fade-out always starts from
+            // fully opaque whatever came before.
+            ShowOverlay(string.Empty, string.Empty, null);
             yield return null;
 
             while (_alpha > 0.0f)

@@ -95,10 +95,10 @@ public class UIPagedText : MonoBehaviour
 
     public virtual void Refresh()
     {
-        // Stepping to page 2 and back forces SetPage to run even when currentPage was already 1;
-        // for single-page text the first assignment is ignored.
+        // SetPage is called directly, so page 1 and its label are refreshed even when currentPage
+        // was already 1.
         CurrentPage = 2;
-        CurrentPage = 1;
+        SetPage(1);
 
         pageNumbersBox.gameObject.SetActive(true);
     }

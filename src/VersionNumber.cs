@@ -63,8 +63,8 @@ public class VersionNumber : MonoBehaviour
         Color textColor = Color.white;
 
         // Alpha fades linearly from 1 to 0 over the timed period, e.g. with 4 seconds it is 0.5
-        // after 2 seconds.
-        textColor.a = Mathf.Clamp01(timeLeft / seconds);
+        // after 2 seconds; untimed, it stays 1.
+        textColor.a = showVersionTimed ? Mathf.Clamp01(timeLeft / seconds) : 1f;
 
         GUI.contentColor = textColor;
 

@@ -134,7 +134,10 @@ public class ZENDATRAMusicManager : PersistentSingleton<ZENDATRAMusicManager>
     public virtual void PlayMusicTheme(string musicThemeName)
     {
         var theme = GlobalGameSettings.Instance.musicThemes.Find(s => s.key == musicThemeName);
-        PlayMusicTheme(theme);
+        if (theme != null)
+            PlayMusicTheme(theme);
+        else
+            ZENDATRALog.Error("Can't find music theme {0}", musicThemeName);
     }
 
     public virtual bool IsMusicThemePlaying(MusicTheme theme)

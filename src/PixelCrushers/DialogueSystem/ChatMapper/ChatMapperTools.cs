@@ -34,7 +34,8 @@ namespace PixelCrushers.DialogueSystem.ChatMapper
         {
             var xmlSerializer = new XmlSerializer(typeof(ChatMapperProject));
             // A relative filename is resolved against the process's current working directory.
-            return xmlSerializer.Deserialize(new StreamReader(filename)) as ChatMapperProject;
+            using (var reader = new StreamReader(filename))
+                return xmlSerializer.Deserialize(reader) as ChatMapperProject;
         }
 
 
