@@ -97,7 +97,6 @@ public class UIPagedText : MonoBehaviour
     {
         // SetPage is called directly, so page 1 and its label are refreshed even when currentPage
         // was already 1.
-        CurrentPage = 2;
         SetPage(1);
 
         pageNumbersBox.gameObject.SetActive(true);
