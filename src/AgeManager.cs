@@ -265,43 +265,43 @@ public class AgeManager : PersistentSingleton<AgeManager>
         GatherAgeLayers();
 
         Ages ageToApply = currentAge;
-        ZENDATRASceneManager fnssm = null;
-        ZENDATRAGameManager fnsgm = null;
+        ZENDATRASceneManager sceneManager = null;
+        ZENDATRAGameManager gameManager = null;
         
         if (ZENDATRAUtils.ExistsInScene<ZENDATRAGameManager>())
         {
-            fnsgm = ZENDATRAGameManager.Instance;
+            gameManager = ZENDATRAGameManager.Instance;
         }
 
         
         if (ZENDATRAUtils.ExistsInSceneOrError<ZENDATRASceneManager>())
         {
-            fnssm = ZENDATRASceneManager.Instance;
+            sceneManager = ZENDATRASceneManager.Instance;
         }
 
-        if (fnssm && fnssm.forceSwitchAgeAvailability)
+        if (sceneManager && sceneManager.forceSwitchAgeAvailability)
         {
-            canSwitchAge = fnssm.isAgeSwitchAvailable;
+            canSwitchAge = sceneManager.isAgeSwitchAvailable;
         }
         
         
-        if((fnssm && fnssm.forceAgeChange) || (fnsgm && fnsgm.pendingSceneChangeInfo!= null && fnsgm.pendingSceneChangeInfo.forceAge == true))
+        if((sceneManager && sceneManager.forceAgeChange) || (gameManager && gameManager.pendingSceneChangeInfo!= null && gameManager.pendingSceneChangeInfo.forceAge == true))
         {
-            if (fnsgm && fnsgm.pendingSceneChangeInfo!= null && fnsgm.pendingSceneChangeInfo.forceAge == true)
+            if (gameManager && gameManager.pendingSceneChangeInfo!= null && gameManager.pendingSceneChangeInfo.forceAge == true)
             {
-                ageToApply = fnsgm.pendingSceneChangeInfo.destinationAge;
+                ageToApply = gameManager.pendingSceneChangeInfo.destinationAge;
             }
-            else if (fnssm && fnssm.forceAgeChange)
+            else if (sceneManager && sceneManager.forceAgeChange)
             {
-                ageToApply = fnssm.forcedSceneStartAge;
+                ageToApply = sceneManager.forcedSceneStartAge;
             }
                 
             if (IsValidAge(ageToApply))
             {
                 // The switch is forced, so the layers and listeners are refreshed even when the
                 // age is unchanged.
-                Ages f = SwitchAge(ageToApply, true, true);
-                if (f == ageToApply)
+                Ages appliedAge = SwitchAge(ageToApply, true, true);
+                if (appliedAge == ageToApply)
                 {   
                     return;
                 }
@@ -622,21 +622,17 @@ public class AgeManager : PersistentSingleton<AgeManager>
             switch (currentAge)
             {
                 case Ages.Egypt:
-                    Ages nextEgyptAge = Ages.Pompeii;
-                    CurrentAge = nextEgyptAge;
-                    return nextEgyptAge;
+                    CurrentAge = Ages.Pompeii;
+                    return Ages.Pompeii;
                 case Ages.Pompeii:
-                    Ages nextPompeiiAge = Ages.Bourbon;
-                    CurrentAge = nextPompeiiAge;
-                    return nextPompeiiAge;
+                    CurrentAge = Ages.Bourbon;
+                    return Ages.Bourbon;
                 case Ages.Bourbon:
-                    Ages nextBourbonAge = Ages.Present;
-                    CurrentAge = nextBourbonAge;
-                    return nextBourbonAge;
+                    CurrentAge = Ages.Present;
+                    return Ages.Present;
                 case Ages.Present:
-                    Ages nextPresentAge = Ages.Egypt;
-                    CurrentAge = nextPresentAge;
-                    return nextPresentAge;
+                    CurrentAge = Ages.Egypt;
+                    return Ages.Egypt;
                 default:
                     return currentAge;
             }
@@ -645,21 +641,17 @@ public class AgeManager : PersistentSingleton<AgeManager>
         switch (currentAge)
         {
             case Ages.Present:
-                Ages previousPresentAge = Ages.Bourbon;
-                CurrentAge = previousPresentAge;
-                return previousPresentAge;
+                CurrentAge = Ages.Bourbon;
+                return Ages.Bourbon;
             case Ages.Bourbon:
-                Ages previousBourbonAge = Ages.Pompeii;
-                CurrentAge = previousBourbonAge;
-                return previousBourbonAge;
+                CurrentAge = Ages.Pompeii;
+                return Ages.Pompeii;
             case Ages.Pompeii:
-                Ages previousPompeiiAge = Ages.Egypt;
-                CurrentAge = previousPompeiiAge;
-                return previousPompeiiAge;
+                CurrentAge = Ages.Egypt;
+                return Ages.Egypt;
             case Ages.Egypt:
-                Ages previousEgyptAge = Ages.Present;
-                CurrentAge = previousEgyptAge;
-                return previousEgyptAge;
+                CurrentAge = Ages.Present;
+                return Ages.Present;
         }
         
         return currentAge;
