@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using MoreMountains.Tools;
 using MoreMountains.CorgiEngine;
@@ -144,10 +145,10 @@ public class MainCharacter : Singleton<MainCharacter> {
 
         // The animator and horizontal movement must be cached before SetAppropriateSpeed. A
         // missing Animator child throws here.
-        cachedAnimator = this.GetComponentInChildren<Animator>();
+        cachedAnimator = GetComponentInChildren<Animator>();
         cachedAnimator.SetBool("Player", true);
-        cachedSkeletonAnimator = this.GetComponentInChildren<Spine.Unity.SkeletonAnimator>();
-        cachedHorizontalMovement = this.GetComponentInChildren<CharacterHorizontalMovement>();
+        cachedSkeletonAnimator = GetComponentInChildren<Spine.Unity.SkeletonAnimator>();
+        cachedHorizontalMovement = GetComponentInChildren<CharacterHorizontalMovement>();
 
         // Runs in Awake, so the GlobalGameSettings and ZENDATRASceneManager instances must already
         // exist.
@@ -191,12 +192,11 @@ public class MainCharacter : Singleton<MainCharacter> {
         // Apply OnPlayerStart behaviours
         var behaviours = FindObjectsOfType<ActionBehaviour>();
 
-        var players = new System.Collections.Generic.List<ActionBehaviour>();
-        players = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Where(behaviours, o => o.triggerType == TriggerTypes.OnPlayerStart && o.ActionEnabled));
+        var playerStartBehaviours = behaviours.Where(o => o.triggerType == TriggerTypes.OnPlayerStart && o.ActionEnabled).ToList();
 
-        foreach (var findObj in players)
+        foreach (var behaviour in playerStartBehaviours)
         {
-            findObj.DoOnPlayerStart(this);
+            behaviour.DoOnPlayerStart(this);
         }
 
         // If we are using a camera manager that requires us, set it up
@@ -330,12 +330,12 @@ public class MainCharacter : Singleton<MainCharacter> {
     public bool PlayerIsTryingToMove()
     {
         // Only horizontal input counts. Vertical input never cancels sitting.
-        return (cachedInputManager.PrimaryMovement.x != 0) ? true : false;
+        return cachedInputManager.PrimaryMovement.x != 0;
     }
 
     public bool PlayerIsTryingToMoveAndCanCancelActions()
     {
-        return (cachedInputManager.PrimaryMovement.x != 0 && CanCancelActions) ? true : false;
+        return cachedInputManager.PrimaryMovement.x != 0 && CanCancelActions;
     }
 
     /// <summary>
