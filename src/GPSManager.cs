@@ -52,7 +52,7 @@ public class GPSManager : PersistentSingleton<GPSManager> {
     /// <summary>
     /// The radius is in kilometres, which makes HaversineInKM return kilometres.
     /// </summary>
-    protected float _eQuatorialEarthRadius = 6378.137f;
+    protected float _equatorialEarthRadius = 6378.137f;
     /// <summary>
     /// Degrees-to-radians factor: 180 degrees becomes pi.
     /// </summary>
@@ -226,7 +226,7 @@ public class GPSManager : PersistentSingleton<GPSManager> {
         return 1000.0f * HaversineInKM(lat1, long1, lat2, long2);
     }
 
-    public virtual float GSPDistanceInKilometres(float lat1, float long1, float lat2, float long2)
+    public virtual float GPSDistanceInKilometres(float lat1, float long1, float lat2, float long2)
     {
         return HaversineInKM(lat1, long1, lat2, long2);
     }
@@ -251,7 +251,7 @@ public class GPSManager : PersistentSingleton<GPSManager> {
         float a = Mathf.Pow(Mathf.Sin(dlat/2.0f), 2.0f) + Mathf.Cos(lat1*_d2r) * Mathf.Cos(lat2*_d2r) * Mathf.Pow(Mathf.Sin(dlong/2.0f), 2.0f);
         // The atan2 form of 2·asin(√a) keeps c between 0 and pi.
         float c = 2.0f * Mathf.Atan2(Mathf.Sqrt(a), Mathf.Sqrt(1.0f-a));
-        float d = _eQuatorialEarthRadius * c;
+        float d = _equatorialEarthRadius * c;
 
         return d;
     }

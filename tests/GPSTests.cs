@@ -135,7 +135,7 @@ public class GPSTests
     {
         var gps = Build(Lat, Lon);
         float m = gps.GPSDistanceInMetres(0f, 0f, 0.01f, 0f);
-        float km = gps.GSPDistanceInKilometres(Lat, Lon, Lat + 0.1f, Lon);
+        float km = gps.GPSDistanceInKilometres(Lat, Lon, Lat + 0.1f, Lon);
         output.WriteLine("0.01 deg lat = {0} m, 0.1 deg = {1} km", m, km);
         Assert.InRange(m, 1112f, 1114f);
         Assert.InRange(km, 11.12f, 11.14f);
