@@ -40,7 +40,7 @@ public class CharacterHorizontalMovementForcedTowardsX : CharacterHorizontalMove
     /// <summary>
     /// A delegate for move events.
     /// </summary>
-    public delegate void MovementEvent(CharacterHorizontalMovementForcedTowardsX charFMX);
+    public delegate void MovementEvent(CharacterHorizontalMovementForcedTowardsX movement);
 
     /// <summary>
     /// The direction we're currently moving in. Positive for right and negative for left.
@@ -129,7 +129,7 @@ public class CharacterHorizontalMovementForcedTowardsX : CharacterHorizontalMove
     protected virtual void Update() {
         // AI characters get no input handling, so forced movement for them is driven here each
         // frame instead.
-        Character character = this.GetComponent<Character>();
+        Character character = GetComponent<Character>();
 
         if (character == null) {
             return;

@@ -110,12 +110,12 @@ public class UIManager : PersistentSingleton<UIManager>
     {
         // Put conditionals where the age switch icon should be hidden
         bool result = !ZENDATRAGameManager.Instance.isLoadingGame;
-        CharacterHorizontalMovementForcedTowardsX chmFtX;
+        CharacterHorizontalMovementForcedTowardsX forcedMovement;
         if (result && AgeManager.Instance.canSwitchAge && !DialogueManager.IsConversationActive && ZENDATRAUtils.ExistsInScene<MainCharacter>())
         {
-            chmFtX = Singleton<MainCharacter>.Instance.GetComponentInChildren<CharacterHorizontalMovementForcedTowardsX>();
+            forcedMovement = Singleton<MainCharacter>.Instance.GetComponentInChildren<CharacterHorizontalMovementForcedTowardsX>();
             // A main character without CharacterHorizontalMovementForcedTowardsX hides the icon.
-            if (chmFtX != null) result = !chmFtX.IsForcedlyMoving;
+            if (forcedMovement != null) result = !forcedMovement.IsForcedlyMoving;
             else result = false;
         }
         else result = false;

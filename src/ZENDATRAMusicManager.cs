@@ -23,7 +23,7 @@ public class ZENDATRAMusicManager : PersistentSingleton<ZENDATRAMusicManager>
 
     #endregion
 
-    #region STSNDARD METHODS
+    #region STANDARD METHODS
 
     protected override void Awake()
     {

@@ -59,7 +59,7 @@ public class ZENDATRASceneManager : LevelManager
     
     #endregion
 
-    #region STSNDARD METHODS
+    #region STANDARD METHODS
     public static ZENDATRASceneManager Instance
     {
         get {
