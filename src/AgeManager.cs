@@ -523,7 +523,8 @@ public class AgeManager : PersistentSingleton<AgeManager>
             CrowdWalker[] crowds = alternateRoot.GetComponentsInChildren<CrowdWalker>();
             foreach (CrowdWalker c in crowds)
             {
-                c.Freeze(alternateVis);
+                // Both roots' crowds are frozen using presentVis.
+                c.Freeze(presentVis);
             }
         }
     }

@@ -129,7 +129,7 @@ public class AgeTests
     }
 
     [Fact]
-    public void CrowdsAreFrozenWithTheirOwnRootsVisibility()
+    public void CrowdsStandWhileThePresentShowsAndWalkInThePast()
     {
         DemoScene.Start();
         var walkers = new CrowdWalker[2];
@@ -150,7 +150,7 @@ public class AgeTests
         Assert.Equal(0f, walkers[0].transform.position.x);
         AgeManager.Age = Ages.Egypt;
         DemoScene.Step(10);
-        Assert.Equal(0f, walkers[1].transform.position.x);
+        Assert.NotEqual(0f, walkers[1].transform.position.x);
     }
 
     [Fact]
